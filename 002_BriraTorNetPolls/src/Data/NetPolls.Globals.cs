@@ -1,9 +1,9 @@
 /*
- * Keeps two position-indexed lists, one of PollData and one of AnswerData, each on
+ * Keeps four position-indexed lists, of PollData, AnswerData, QuestionData and IPData, each on
  * CollectionBase's inner list. Add appends, while Remove and the read-only indexer first check the
  * position against Count and throw a general exception outside 0 to Count-1. Each list returns its
  * own nested enumerator, which walks positions upward by calling back into the list's checked
- * indexer. The two lists keep the same rules and differ only in item type and message casing.
+ * indexer. The lists keep the same rules and differ only in item type and message casing.
  */
 using System;
 using System.Web;
@@ -183,6 +183,158 @@ namespace BriraTor.NetPolls.Data {
         /// <summary>
         /// Satisfies IEnumerable by delegating to the typed GetEnumerator.
         /// </summary>
+        IEnumerator IEnumerable.GetEnumerator() {
+            return GetEnumerator();
+        }
+    }
+
+    // This class defines a strongly typed collection for QuestionData
+    public class QuestionDataCollection : System.Collections.CollectionBase, IEnumerable {
+        // Add a new item to the collection
+        public void Add(QuestionData newQuestion) {
+            this.List.Add(newQuestion);
+        }
+
+        // Remove an item from the collection
+        public void Remove(int  index) {
+            if ((index > this.Count-1) || (index < 0)) {
+                throw (new System.Exception ("Index out of bounds"));
+            }
+            else {
+                this.List.RemoveAt(index);
+            }
+        }
+
+        // Expose the collection through an custom indexer
+        public QuestionData this[int index] {
+            get {
+                // The appropriate item is retrieved from the collection
+                // by directly accessing the inner list.
+                if ((index > this.Count-1) || (index < 0)) {
+                    throw (new System.Exception ("Index out of bounds"));
+                }
+                else {
+                    return (QuestionData)this.List[index];
+                }
+            }
+        }
+
+        public class QuestionEnumerator : IEnumerator {
+            private int _index;
+            private QuestionDataCollection _collection;
+
+            public QuestionEnumerator(QuestionDataCollection currentQuestionCollection) {
+                _collection = currentQuestionCollection;
+                _index = -1;
+            }
+
+            public void Reset() {
+                _index = -1;
+            }
+
+            public Boolean MoveNext() {
+                _index++;
+                if (_index < _collection.Count) {
+                    return true;
+                }
+                else {
+                    return false;
+                }
+            }
+
+            public QuestionData Current {
+                get {
+                    return _collection[_index];
+                }
+            }
+
+            object IEnumerator.Current {
+                get {
+                    return Current;
+                }
+            }
+        }   
+        
+        public QuestionEnumerator GetEnumerator() {
+            return new QuestionEnumerator (this);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() {
+            return GetEnumerator();
+        }
+    }
+
+    // This class defines a strongly typed collection for IPData
+    public class IPDataCollection : System.Collections.CollectionBase, IEnumerable {
+        // Add a new item to the collection
+        public void Add(IPData newIP) {
+            this.List.Add(newIP);
+        }
+
+        // Remove an item from the collection
+        public void Remove(int  index) {
+            if ((index > this.Count-1) || (index < 0)) {
+                throw (new System.Exception ("Index out of bounds"));
+            }
+            else {
+                this.List.RemoveAt(index);
+            }
+        }
+
+        // Expose the collection through an custom indexer
+        public IPData this[int index] {
+            get {
+                // The appropriate item is retrieved from the collection
+                // by directly accessing the inner list.
+                if ((index > this.Count-1) || (index < 0)) {
+                    throw (new System.Exception ("Index out of bounds"));
+                }
+                else {
+                    return (IPData)this.List[index];
+                }
+            }
+        }
+
+        public class IPEnumerator : IEnumerator {
+            private int _index;
+            private IPDataCollection _collection;
+
+            public IPEnumerator(IPDataCollection currentIPCollection) {
+                _collection = currentIPCollection;
+                _index = -1;
+            }
+
+            public void Reset() {
+                _index = -1;
+            }
+
+            public Boolean MoveNext() {
+                _index++;
+                if (_index < _collection.Count) {
+                    return true;
+                }
+                else {
+                    return false;
+                }
+            }
+
+            public IPData Current {
+                get {
+                    return _collection[_index];
+                }
+            }
+
+            object IEnumerator.Current {
+                get {
+                    return Current;
+                }
+            }
+        }   
+        
+        public IPEnumerator GetEnumerator() {
+            return new IPEnumerator (this);
+        }
+
         IEnumerator IEnumerable.GetEnumerator() {
             return GetEnumerator();
         }

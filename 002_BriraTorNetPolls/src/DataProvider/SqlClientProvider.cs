@@ -1009,7 +1009,7 @@ namespace BriraTor.NetPolls.DataProvider
 		#region IPs implementation
 
 		/// <summary>
-		/// Maps every row returned by spIPGetAll into the collection.
+		/// Maps every row that spIPGetAll returns for the poll into the collection.
 		/// </summary>
 		public IPDataCollection GetIPs( int pollId )
 		{
@@ -1022,6 +1022,10 @@ namespace BriraTor.NetPolls.DataProvider
 			theCommand.Connection = theConnection;
 			theCommand.CommandText = "spIPGetAll";
 			theCommand.CommandType = CommandType.StoredProcedure;
+
+			SqlParameter theParam = theCommand.Parameters.Add( "@iPollID", SqlDbType.Int, 4 );
+			theParam.Direction = ParameterDirection.Input;
+			theParam.Value = pollId;
 
 			SqlDataReader theDataReader = theCommand.ExecuteReader();
 
