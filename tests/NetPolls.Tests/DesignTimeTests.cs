@@ -8,7 +8,7 @@ using Xunit;
 namespace NetPolls.Tests
 {
 	/// <summary>J6: a control made outside any request renders its design-time preview.</summary>
-	[Collection("stand-in")]
+	[Collection("program")]
 	public class DesignTimeTests
 	{
 		static string Render(Control control)

@@ -8,13 +8,13 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>L1: the data-access queries and business rules, through SqlClientProvider and the stand-in.</summary>
-	[Collection("stand-in")]
+	/// <summary>L1: the data-access queries and business rules, through SqlClientProvider and the SQL Server stand-in.</summary>
+	[Collection("program")]
 	public class LibraryTests
 	{
 		public LibraryTests()
 		{
-			StandInFixture.EnterRequest();
+			ProgramFixture.EnterRequest();
 		}
 
 		static PollData NewPoll(string title)

@@ -49,6 +49,7 @@ namespace BriraTor.NetPolls.WebControls
     private System.Web.UI.WebControls.Style questionStyle = null;
     private System.Web.UI.WebControls.Style answerStyle = null;
     private System.Web.UI.WebControls.Style buttonStyle = null;
+    private ArrayList countedCheckBoxLists = new ArrayList();
 
     /// <summary>
     /// Gets or sets the PollBox's Id property.
@@ -951,6 +952,10 @@ namespace BriraTor.NetPolls.WebControls
 						
       CheckBoxList myCheckBoxList;
       myCheckBoxList = (CheckBoxList)sender;
+
+      //Mono raises the change once for each checked box: count each list once.
+      if(countedCheckBoxLists.Contains(myCheckBoxList)) return;
+      countedCheckBoxLists.Add(myCheckBoxList);
 
       Answer myAnswer = new Answer();
       for(int i=0;i<myCheckBoxList.Items.Count;i++)
