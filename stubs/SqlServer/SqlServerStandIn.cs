@@ -256,28 +256,28 @@ namespace SqlServerStandIn
 			foreach (byte[] option in options) response.Bytes(option);
 		}
 
-		static readonly byte[] collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+		public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
 		static void WriteLoginAck(TokenWriter response)
 		{
 			TokenWriter change = new TokenWriter();
 			change.Byte(1); change.BVarChar("NetPolls"); change.BVarChar("master");
-			response.Byte(0xE3); response.UShort(change.Length); response.Bytes(change.ToArray());
+			response.Token(0xE3, change);
 
 			change = new TokenWriter();
-			change.Byte(7); change.Byte((byte)collation.Length); change.Bytes(collation); change.Byte(0);
-			response.Byte(0xE3); response.UShort(change.Length); response.Bytes(change.ToArray());
+			change.Byte(7); change.Byte((byte)Collation.Length); change.Bytes(Collation); change.Byte(0);
+			response.Token(0xE3, change);
 
 			change = new TokenWriter();
 			change.Byte(4); change.BVarChar("4096"); change.BVarChar("4096");
-			response.Byte(0xE3); response.UShort(change.Length); response.Bytes(change.ToArray());
+			response.Token(0xE3, change);
 
 			TokenWriter ack = new TokenWriter();
 			ack.Byte(1);
 			ack.Bytes(new byte[] { 0x74, 0x00, 0x00, 0x04 });
 			ack.BVarChar("SQL Server stand-in");
 			ack.Bytes(new byte[] { 11, 0, 0, 0 });
-			response.Byte(0xAD); response.UShort(ack.Length); response.Bytes(ack.ToArray());
+			response.Token(0xAD, ack);
 			response.Done(0xFD, 0x00, 0, 0);
 		}
 
@@ -482,7 +482,7 @@ namespace SqlServerStandIn
 				case 'b': writer.Byte(0x68); writer.Byte(1); break;
 				case 'd': writer.Byte(0x6F); writer.Byte(8); break;
 				case 'f': writer.Byte(0x6D); writer.Byte(8); break;
-				default: writer.Byte(0xE7); writer.UShort(8000); writer.Bytes(new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 }); break;
+				default: writer.Byte(0xE7); writer.UShort(8000); writer.Bytes(Program.Collation); break;
 			}
 		}
 
@@ -551,9 +551,15 @@ namespace SqlServerStandIn
 			error.BVarChar("stand-in");
 			error.BVarChar(procedure);
 			error.Int(1);
-			Byte(0xAA);
-			UShort(error.Length);
-			Bytes(error.ToArray());
+			Token(0xAA, error);
+		}
+
+		/// <summary>Writes a token whose body follows its type and a two-byte length.</summary>
+		public void Token(byte type, TokenWriter body)
+		{
+			Byte(type);
+			UShort(body.Length);
+			Bytes(body.ToArray());
 		}
 	}
 

@@ -79,9 +79,9 @@ namespace NetPolls.Tests
 		}
 
 		/// <summary>Gives this thread the request context that GlobalConfig reads its cache from.</summary>
-		public static void EnterRequest(string url = "http://127.0.0.1/", string query = "")
+		public static void EnterRequest()
 		{
-			HttpContext.Current = new HttpContext(new HttpRequest("", url, query), new HttpResponse(new StringWriter()));
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
 		}
 
 		static string FindRoot()
