@@ -94,13 +94,13 @@ namespace BriraTor.NetPolls.WebAdmin
 			}
 
 
-			// The link text is shown at 15 points. On secure connections the text uses https: in
-			// place of http:, but NavigateUrl itself keeps http:, because Replace only changes the
-			// copy assigned to Text.
+			// The link text is shown at 15 points. On secure connections both the link and its text
+			// use https: in place of http:.
 			CodeHyperLink.Font.Size = FontUnit.Point(15);
 
 			// fix to display correctly if protcol is shared socket
-			CodeHyperLink.Text = (Request.IsSecureConnection) ? CodeHyperLink.NavigateUrl.Replace("http:", "https:") : CodeHyperLink.NavigateUrl;
+			CodeHyperLink.NavigateUrl = (Request.IsSecureConnection) ? CodeHyperLink.NavigateUrl.Replace("http:", "https:") : CodeHyperLink.NavigateUrl;
+			CodeHyperLink.Text = CodeHyperLink.NavigateUrl;
 
 			MessageLabel.Visible = false;
 

@@ -70,9 +70,9 @@ namespace BriraTor.NetPolls.WebAdmin
 			Questions questions = new Questions();
 			QuestionData dbQuestion = questions.GetQuestionById(_questionId);
 			QuestionTextBox.Text = dbQuestion.Text;
-			// Selects by index, so layout 2 selects the third item; a layout with no matching item
-			// throws ArgumentOutOfRangeException.
-			QuestionLayoutDropDownList.Items[Convert.ToInt32(dbQuestion.Layout)].Selected = true;
+			// Selects by index, so layout 2 selects the third item and no other; a layout with no
+			// matching item fails.
+			QuestionLayoutDropDownList.SelectedIndex = Convert.ToInt32(dbQuestion.Layout);
 			
 			// Answers
 			Answers answers = new Answers();

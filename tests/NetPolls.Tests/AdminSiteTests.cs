@@ -1,5 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.UI.WebControls;
+using BriraTor.NetPolls.WebAdmin;
 using Xunit;
 
 namespace NetPolls.Tests
@@ -158,6 +165,10 @@ namespace NetPolls.Tests
 			browser.Get(browser.Url.Substring(browser.Url.IndexOf("QuestionEditor")));
 			Assert.Contains("value=\"New text\"", browser.Html);
 			Assert.Contains("<option selected=\"selected\" value=\"2\">DropDownList</option>", browser.Html);
+
+			browser.Post(Form("QuestionLayoutDropDownList", "0", "AnswerTextBox", "Juice", "AddAnswerButton", "Add answer"));
+			Assert.Contains("Coffee 0 Edit Delete Juice 0 Edit Delete", browser.Text);
+			Assert.Contains("<option selected=\"selected\" value=\"2\">DropDownList</option>", browser.Html);
 		}
 
 		[Fact]
@@ -173,6 +184,25 @@ namespace NetPolls.Tests
 			Assert.Contains("Yes (0) 0% No (0) 0% Total of votes : 0", browser.Text);
 			Assert.Contains("ID = \"myPoll" + pollId + "\"", browser.Text);
 			Assert.Contains("ID = \"myPollResults" + pollId + "\"", browser.Text);
+
+			// The same page run in this process for a request over TLS on port 8443.
+			PollCode page = new PollCode();
+			page.AppRelativeVirtualPath = "~/pollcode.aspx";
+			foreach (FieldInfo field in typeof(PollCode).GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				field.SetValue(page, Activator.CreateInstance(field.FieldType));
+			HttpContext.Current = new HttpContext(new SecureRequest("pollid=" + pollId));
+			page.ProcessRequest(HttpContext.Current);
+			HyperLink link = (HyperLink)typeof(PollCode).GetField("CodeHyperLink", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+			Assert.Equal("https://127.0.0.1:8443/polldisplay.aspx?pollid=" + pollId, link.NavigateUrl);
+			Assert.Equal(link.NavigateUrl, link.Text);
+		}
+
+		class SecureRequest : SimpleWorkerRequest
+		{
+			public SecureRequest(string query) : base("pollcode.aspx", query, new StringWriter()) { }
+			public override bool IsSecure() { return true; }
+			public override int GetLocalPort() { return 8443; }
+			public override string GetServerName() { return "127.0.0.1"; }
 		}
 
 		[Fact]
