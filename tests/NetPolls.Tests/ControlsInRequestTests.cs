@@ -51,6 +51,14 @@ namespace NetPolls.Tests
 			Assert.Contains("Cats&nbsp;(1)", html);
 			Assert.Contains("Total of votes : 4", html);
 			Assert.DoesNotContain("Vote!", html);
+
+			box = new PollBox();
+			box.PollId = pollId;
+			box.CookieBlocking = true;
+			box.RedirectionURL = "thanks.aspx";
+			html = Render(box);
+			Assert.Contains("Total of votes : 4", html);
+			Assert.DoesNotContain("Vote!", html);
 		}
 
 		[Fact]

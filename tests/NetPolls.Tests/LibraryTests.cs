@@ -55,7 +55,8 @@ namespace NetPolls.Tests
 			Assert.Equal(0, stored.VoterNumber + stored.PollDisplayTimes + stored.ResultsDisplayTimes);
 			Assert.False(stored.Archive || stored.Activated);
 
-			QuestionData first = NewQuestion(poll.Id, "Which one?", QuestionLayoutEnum.Checkbox);
+			QuestionData first = NewQuestion(poll.Id, "Which one, Ωμέγα?", QuestionLayoutEnum.Checkbox);
+			Assert.Equal("Which one, Ωμέγα?", new Questions().GetQuestionById(first.Id).Text);
 			QuestionData second = NewQuestion(poll.Id, "And now?", QuestionLayoutEnum.RadioButton);
 			Assert.Equal(new[] { first.Id, second.Id }, new Questions().GetQuestions(poll.Id).Cast<QuestionData>().Select(q => q.Id));
 
@@ -67,8 +68,8 @@ namespace NetPolls.Tests
 			Assert.Equal(QuestionLayoutEnum.DropDownList, read.Layout);
 
 			AnswerData red = NewAnswer(first.Id, "Red");
-			AnswerData blue = NewAnswer(first.Id, "Blue");
-			Assert.Equal(new[] { "Red", "Blue" }, new Answers().GetAnswers(first.Id).Cast<AnswerData>().Select(a => a.Text));
+			AnswerData blue = NewAnswer(first.Id, "Blue 藍");
+			Assert.Equal(new[] { "Red", "Blue 藍" }, new Answers().GetAnswers(first.Id).Cast<AnswerData>().Select(a => a.Text));
 
 			blue.Text = "Navy";
 			blue.VoteCount = 7;

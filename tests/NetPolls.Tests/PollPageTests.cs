@@ -93,7 +93,10 @@ namespace NetPolls.Tests
 			int[][] answers;
 			int pollId = CreatePoll("Just looking", out answers);
 			voter.Get("polldisplay.aspx?pollid=" + pollId);
-			voter.PostBack(NameOf("__doPostBack\\(&#39;([^&]+)&#39;"));
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			form[NameOf("type=\"radio\" name=\"([^\"]+)\" value=\"" + answers[0][0] + "\"")] = answers[0][0].ToString();
+			form["__EVENTTARGET"] = NameOf("__doPostBack\\(&#39;([^&]+)&#39;");
+			voter.Post(form);
 
 			Assert.Contains("Pick one A (0) 0% B (0) 0% C (0) 0% Total of votes : 0", voter.Text);
 			Assert.DoesNotContain("value=\"Vote!\"", voter.Html);

@@ -35,7 +35,8 @@ namespace NetPolls.Tests
 			}
 			string config = File.ReadAllText(Path.Combine(webRoot, "web.config")).Replace("127.0.0.1,14330", "127.0.0.1," + SqlPort);
 			File.WriteAllText(Path.Combine(webRoot, "web.config"), config);
-			File.WriteAllText(Path.Combine(folder, "web.config"), config);
+			// One pooled connection in this process: a call that keeps its connection makes the next one fail.
+			File.WriteAllText(Path.Combine(folder, "web.config"), config.Replace("Password=netpolls", "Password=netpolls;Max Pool Size=1;Connect Timeout=3"));
 
 			ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(Root, "start.sh"));
 			start.UseShellExecute = false;

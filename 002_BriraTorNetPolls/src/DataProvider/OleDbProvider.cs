@@ -115,24 +115,27 @@ namespace BriraTor.NetPolls.DataProvider
 				throw new Exception(ex.Message);
 			}
 
-			// The connection is closed only on the found path; on the not-found path it stays open
-			// when the exception is thrown.
-			if (reader.Read())
+			try
 			{
-				returnValue.Id = id;
-				returnValue.Title = (string) reader["sTitle"];
-				returnValue.CreationDate = DateTime.Parse(reader["dCreationDate"].ToString());
-				returnValue.VoterNumber = (int) reader["iVoterNumber"];
-				returnValue.PollDisplayTimes = (int) reader["iPollDisplayTimes"];
-				returnValue.ResultsDisplayTimes = (int) reader["iResultsDisplayTimes"];
-				returnValue.Archive = (bool) reader["bArchive"];
-				returnValue.Activated = (bool) reader["bActivated"];
+				if (reader.Read())
+				{
+					returnValue.Id = id;
+					returnValue.Title = (string) reader["sTitle"];
+					returnValue.CreationDate = DateTime.Parse(reader["dCreationDate"].ToString());
+					returnValue.VoterNumber = (int) reader["iVoterNumber"];
+					returnValue.PollDisplayTimes = (int) reader["iPollDisplayTimes"];
+					returnValue.ResultsDisplayTimes = (int) reader["iResultsDisplayTimes"];
+					returnValue.Archive = (bool) reader["bArchive"];
+					returnValue.Activated = (bool) reader["bActivated"];
+				}
+				else
+					throw new PollNotFoundException();
+			}
+			finally
+			{
 				reader.Close();
 				conn.Close();
 			}
-
-			else
-				throw new PollNotFoundException();
 
 			return returnValue;
 		}
@@ -169,25 +172,31 @@ namespace BriraTor.NetPolls.DataProvider
 			}
 			catch(OleDbException ex)
 			{
+				conn.Close();
 				throw new Exception(ex.Message);
 			}
 
-			if (reader.Read())
+			try
 			{
-				returnValue.Id = (int) reader["iPollID"];
-				returnValue.Title = (string) reader["sTitle"];
-				returnValue.CreationDate = DateTime.Parse(reader["dCreationDate"].ToString());
-				returnValue.VoterNumber = (int) reader["iVoterNumber"];
-				returnValue.PollDisplayTimes = (int) reader["iPollDisplayTimes"];
-				returnValue.ResultsDisplayTimes = (int) reader["iResultsDisplayTimes"];
-				returnValue.Archive = (bool) reader["bArchive"];
-				returnValue.Activated = (bool) reader["bActivated"];
+				if (reader.Read())
+				{
+					returnValue.Id = (int) reader["iPollID"];
+					returnValue.Title = (string) reader["sTitle"];
+					returnValue.CreationDate = DateTime.Parse(reader["dCreationDate"].ToString());
+					returnValue.VoterNumber = (int) reader["iVoterNumber"];
+					returnValue.PollDisplayTimes = (int) reader["iPollDisplayTimes"];
+					returnValue.ResultsDisplayTimes = (int) reader["iResultsDisplayTimes"];
+					returnValue.Archive = (bool) reader["bArchive"];
+					returnValue.Activated = (bool) reader["bActivated"];
+				}
+				else
+					throw new PollNotFoundException();
+			}
+			finally
+			{
 				reader.Close();
 				conn.Close();
 			}
-
-			else
-				throw new PollNotFoundException();
 
 			return returnValue;
 		}
@@ -946,16 +955,22 @@ namespace BriraTor.NetPolls.DataProvider
 				throw new Exception(ex.Message);
 			}
 
-			if (reader.Read())
+			try
 			{
-				returnValue.PollId = pollId;
-				returnValue.Address = ipAddress;
-				returnValue.VoteDate = (DateTime) reader["dVoteDate"];
+				if (reader.Read())
+				{
+					returnValue.PollId = pollId;
+					returnValue.Address = ipAddress;
+					returnValue.VoteDate = (DateTime) reader["dVoteDate"];
+				}
+				else
+					throw new IPNotFoundException();
+			}
+			finally
+			{
 				reader.Close();
 				conn.Close();
 			}
-			else
-				throw new IPNotFoundException();
 
 			return returnValue;
 		}
@@ -966,14 +981,15 @@ namespace BriraTor.NetPolls.DataProvider
 			conn.Open();
 			OleDbCommand cmd = new OleDbCommand();
 			cmd.Connection = conn;
-			// VoteDate is written as a literal using the current culture's date format, so it must
-			// be a form the database can parse.
 			cmd.CommandText = "INSERT INTO tbIPBlocking(iPollID, sIP, dVoteDate) VALUES(" + newIP.PollId + 
-				",@sIP,'" + newIP.VoteDate + "')";
+				",@sIP,@dVoteDate)";
 			OleDbParameter parIP = cmd.Parameters.Add("@sIP",OleDbType.VarChar);
 			parIP.Direction = ParameterDirection.Input;
 			// A null address is stored as an empty string.
 			parIP.Value = newIP.Address ?? string.Empty;
+			OleDbParameter parVoteDate = cmd.Parameters.Add("@dVoteDate",OleDbType.Date);
+			parVoteDate.Direction = ParameterDirection.Input;
+			parVoteDate.Value = newIP.VoteDate;
 			try
 			{
 				cmd.ExecuteReader();

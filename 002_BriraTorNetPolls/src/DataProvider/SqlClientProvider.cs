@@ -155,26 +155,30 @@ namespace BriraTor.NetPolls.DataProvider
 				throw new Exception( PollDetailsError.Message );
 			}
 
-			if ( theDr.Read() )
+			try
 			{
-				// The Id is copied from the argument rather than from the row, so the procedure
-				// does not need to return iPollID.
-				polls.Id = id;
-				polls.Title = (string)theDr["sTitle"];
-				polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
-				polls.VoterNumber = (int)theDr["iVoterNumber"];
-				polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
-				polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
-				polls.Archive = (bool)theDr["bArchive"];
-				polls.Activated = (bool)theDr["bActivated"];
-
-				// The reader and connection are closed only on the path where a row was found.
+				if ( theDr.Read() )
+				{
+					// The Id is copied from the argument rather than from the row, so the procedure
+					// does not need to return iPollID.
+					polls.Id = id;
+					polls.Title = (string)theDr["sTitle"];
+					polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
+					polls.VoterNumber = (int)theDr["iVoterNumber"];
+					polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
+					polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
+					polls.Archive = (bool)theDr["bArchive"];
+					polls.Activated = (bool)theDr["bActivated"];
+				}
+				else
+				{
+					throw new PollNotFoundException();
+				}
+			}
+			finally
+			{
 				theDr.Close();
 				morad.Close();
-			}
-			else
-			{
-				throw new PollNotFoundException();
 			}
 
 			return polls;
@@ -205,23 +209,28 @@ namespace BriraTor.NetPolls.DataProvider
 				throw new Exception( PollDetailsError.Message );
 			}
 
-			if ( theDr.Read() )
+			try
 			{
-				polls.Id = (int)theDr["iPollID"];
-				polls.Title = (string)theDr["sTitle"];
-				polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
-				polls.VoterNumber = (int)theDr["iVoterNumber"];
-				polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
-				polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
-				polls.Archive = (bool)theDr["bArchive"];
-				polls.Activated = (bool)theDr["bActivated"];
-
+				if ( theDr.Read() )
+				{
+					polls.Id = (int)theDr["iPollID"];
+					polls.Title = (string)theDr["sTitle"];
+					polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
+					polls.VoterNumber = (int)theDr["iVoterNumber"];
+					polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
+					polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
+					polls.Archive = (bool)theDr["bArchive"];
+					polls.Activated = (bool)theDr["bActivated"];
+				}
+				else
+				{
+					throw new PollNotFoundException();
+				}
+			}
+			finally
+			{
 				theDr.Close();
 				morad.Close();
-			}
-			else
-			{
-				throw new PollNotFoundException();
 			}
 
 			return polls;
@@ -357,7 +366,7 @@ namespace BriraTor.NetPolls.DataProvider
 			// Execute the query
 			try
 			{
-				theCommand.ExecuteReader();
+				theCommand.ExecuteNonQuery();
 				// If the procedure leaves the output NULL, Value is DBNull and this cast throws,
 				// which the catch rewraps.
 				newPoll.Id = (int)theCommand.Parameters["@iPollID"].Value;
@@ -680,9 +689,7 @@ namespace BriraTor.NetPolls.DataProvider
 			// integer.
 			theParam.Value = newQuestion.Layout;
 
-			// This is VarChar, while UpdateQuestion sends NVarChar, so characters outside the code
-			// page may not survive an insert the same way they survive an update.
-			theParam = theCommand.Parameters.Add( "@sQuestion", SqlDbType.VarChar );
+			theParam = theCommand.Parameters.Add( "@sQuestion", SqlDbType.NVarChar );
 			theParam.Direction = ParameterDirection.Input;
 			theParam.Value = newQuestion.Text;
 
@@ -692,7 +699,7 @@ namespace BriraTor.NetPolls.DataProvider
 			// Execute the query
 			try
 			{
-				theCommand.ExecuteReader();
+				theCommand.ExecuteNonQuery();
 				newQuestion.Id = (int)theCommand.Parameters["@iQuestionID"].Value;
 			}
 			catch ( Exception theException )
@@ -890,7 +897,7 @@ namespace BriraTor.NetPolls.DataProvider
 			theParam.Direction = ParameterDirection.Input;
 			theParam.Value = newAnswer.QuestionId;
 
-			theParam = theCommand.Parameters.Add( "@sAnswer", SqlDbType.VarChar );
+			theParam = theCommand.Parameters.Add( "@sAnswer", SqlDbType.NVarChar );
 			theParam.Direction = ParameterDirection.Input;
 			theParam.Value = newAnswer.Text;
 
@@ -904,7 +911,7 @@ namespace BriraTor.NetPolls.DataProvider
 			// Execute the query
 			try
 			{
-				theCommand.ExecuteReader();
+				theCommand.ExecuteNonQuery();
 				newAnswer.Id = (int)theCommand.Parameters["@iAnswerID"].Value;
 			}
 			catch ( Exception theException )
@@ -1092,19 +1099,24 @@ namespace BriraTor.NetPolls.DataProvider
 				throw new Exception( theException.Message );
 			}
 
-			if ( theDr.Read() )
+			try
 			{
-				theIP.PollId = pollId;
-				theIP.Address = ipAddress;
-				// The direct cast requires a non-null datetime column.
-				theIP.VoteDate = (DateTime)theDr["dVoteDate"];
-
+				if ( theDr.Read() )
+				{
+					theIP.PollId = pollId;
+					theIP.Address = ipAddress;
+					// The direct cast requires a non-null datetime column.
+					theIP.VoteDate = (DateTime)theDr["dVoteDate"];
+				}
+				else
+				{
+					throw new IPNotFoundException();
+				}
+			}
+			finally
+			{
 				theDr.Close();
 				theConnection.Close();
-			}
-			else
-			{
-				throw new IPNotFoundException();
 			}
 
 			return theIP;

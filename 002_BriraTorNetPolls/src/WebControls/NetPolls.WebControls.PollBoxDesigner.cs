@@ -347,6 +347,7 @@ namespace BriraTor.NetPolls.WebControls
 					svc.OnComponentChanged(pb, prop, pb.BackColor, pb.BackColor);
 				}
 			}
+			af.Dispose();
 		}
 	}
 }

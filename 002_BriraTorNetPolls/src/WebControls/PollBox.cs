@@ -50,6 +50,8 @@ namespace BriraTor.NetPolls.WebControls
     private System.Web.UI.WebControls.Style answerStyle = null;
     private System.Web.UI.WebControls.Style buttonStyle = null;
     private ArrayList countedCheckBoxLists = new ArrayList();
+    //Answers are counted only when this button posted the form, not the view results link.
+    private Button voteButton;
 
     /// <summary>
     /// Gets or sets the PollBox's Id property.
@@ -73,7 +75,7 @@ namespace BriraTor.NetPolls.WebControls
       { 
         if(!isDesignTime)
         {
-          return (int)ViewState["PollBox:PollId"];
+          return ViewState["PollBox:PollId"] == null ? pollId : (int)ViewState["PollBox:PollId"];
         }
         else
         {
@@ -634,7 +636,7 @@ namespace BriraTor.NetPolls.WebControls
     /// </remarks>
     protected override void CreateChildControls()
     {
-      if(CheckVisitorStatus(false) && !isDesignTime && redirectionURL == null)
+      if(CheckVisitorStatus(false) && !isDesignTime)
       {
         //Render Result Box
         RenderResultsBox();
@@ -668,7 +670,7 @@ namespace BriraTor.NetPolls.WebControls
         RadioButtonList myRadioButtonList;
         CheckBoxList myCheckBoxList;
         DropDownList myDropDownList;
-        Button voteButton = new Button();
+        voteButton = new Button();
         Literal peopleHaveVoted = new Literal();
         BriraTor.NetPolls.DataAccess.Polls myPolls = new Polls();
         BriraTor.NetPolls.DataAccess.Questions myQuestions = new Questions();
@@ -929,6 +931,7 @@ namespace BriraTor.NetPolls.WebControls
 						
       RadioButtonList myRadioButtonList;
       myRadioButtonList = (RadioButtonList)sender;
+      if(Context.Request.Form[voteButton.UniqueID] == null) return;
       
       Answer myAnswer = new Answer();
       myAnswer.IncrementAnswerCount(Convert.ToInt32(myRadioButtonList.SelectedItem.Value),1);      	
@@ -940,6 +943,7 @@ namespace BriraTor.NetPolls.WebControls
 						
       DropDownList myDropDownList;
       myDropDownList = (DropDownList)sender;
+      if(Context.Request.Form[voteButton.UniqueID] == null) return;
       
       Answer myAnswer = new Answer();
       myAnswer.IncrementAnswerCount(Convert.ToInt32(myDropDownList.SelectedItem.Value),1);      	
@@ -954,7 +958,7 @@ namespace BriraTor.NetPolls.WebControls
       myCheckBoxList = (CheckBoxList)sender;
 
       //Mono raises the change once for each checked box: count each list once.
-      if(countedCheckBoxLists.Contains(myCheckBoxList)) return;
+      if(Context.Request.Form[voteButton.UniqueID] == null || countedCheckBoxLists.Contains(myCheckBoxList)) return;
       countedCheckBoxLists.Add(myCheckBoxList);
 
       Answer myAnswer = new Answer();

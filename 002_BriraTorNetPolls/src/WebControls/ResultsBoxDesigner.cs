@@ -378,6 +378,7 @@ namespace BriraTor.NetPolls.WebControls
 					changeSvc.OnComponentChanged(dtResultsBox, pd, dtResultsBox.BackColor, dtResultsBox.BackColor);
 				} // end If (changeSvc != null)
 			} // end If AutoFormat
+			AutoFormat.Dispose();
 		}	// end OnAutoFormat
 	} // end Class
 } // end Namespace
