@@ -99,7 +99,8 @@ namespace BriraTor.NetPolls.WebAdmin
 			CodeHyperLink.Font.Size = FontUnit.Point(15);
 
 			// fix to display correctly if protcol is shared socket
-			CodeHyperLink.NavigateUrl = (Request.IsSecureConnection) ? CodeHyperLink.NavigateUrl.Replace("http:", "https:") : CodeHyperLink.NavigateUrl;
+			if (Request.IsSecureConnection)
+				CodeHyperLink.NavigateUrl = CodeHyperLink.NavigateUrl.Replace("http:", "https:");
 			CodeHyperLink.Text = CodeHyperLink.NavigateUrl;
 
 			MessageLabel.Visible = false;

@@ -44,21 +44,17 @@ namespace NetPolls.Tests
 		public void CookieOfAPastVoteGivesTheResultsInsteadOfThePoll()
 		{
 			HttpContext.Current.Request.Cookies.Add(new HttpCookie("VotationsPoll" + pollId, "1"));
-			PollBox box = new PollBox();
-			box.PollId = pollId;
-			box.CookieBlocking = true;
-			string html = Render(box);
-			Assert.Contains("Cats&nbsp;(1)", html);
-			Assert.Contains("Total of votes : 4", html);
-			Assert.DoesNotContain("Vote!", html);
-
-			box = new PollBox();
-			box.PollId = pollId;
-			box.CookieBlocking = true;
-			box.RedirectionURL = "thanks.aspx";
-			html = Render(box);
-			Assert.Contains("Total of votes : 4", html);
-			Assert.DoesNotContain("Vote!", html);
+			foreach (string redirection in new[] { null, "thanks.aspx" })
+			{
+				PollBox box = new PollBox();
+				box.PollId = pollId;
+				box.CookieBlocking = true;
+				box.RedirectionURL = redirection;
+				string html = Render(box);
+				Assert.Contains("Cats&nbsp;(1)", html);
+				Assert.Contains("Total of votes : 4", html);
+				Assert.DoesNotContain("Vote!", html);
+			}
 		}
 
 		[Fact]
