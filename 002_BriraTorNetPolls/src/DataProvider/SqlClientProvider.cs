@@ -23,11 +23,11 @@ namespace BriraTor.NetPolls.DataProvider
 
 			// The connection is opened before the try block, so a failure in Open or ExecuteReader
 			// is not wrapped by the catch below.
-			SqlConnection morad = new SqlConnection( GlobalConfig.DbConnectionString );
-			morad.Open();
+			SqlConnection theConnection = new SqlConnection( GlobalConfig.DbConnectionString );
+			theConnection.Open();
 
 			SqlCommand aCommand = new SqlCommand();
-			aCommand.Connection = morad;
+			aCommand.Connection = theConnection;
 			aCommand.CommandText = "spPollsGetDetails";
 			aCommand.CommandType = CommandType.StoredProcedure;
 
@@ -37,30 +37,30 @@ namespace BriraTor.NetPolls.DataProvider
 			{
 				while ( resultSet.Read() )
 				{
-					PollData pull = new PollData();
-					pull.Id = (int)resultSet["iPollID"];
-					pull.Title = (string)resultSet["sTitle"];
+					PollData thePoll = new PollData();
+					thePoll.Id = (int)resultSet["iPollID"];
+					thePoll.Title = (string)resultSet["sTitle"];
 					// The date is turned into text and parsed back with DateTime.Parse, so the
 					// round trip relies on the current culture reading its own format. A DBNull
 					// here becomes an empty string and makes Parse throw.
-					pull.CreationDate = DateTime.Parse( resultSet["dCreationDate"].ToString() );
-					pull.VoterNumber = (int)resultSet["iVoterNumber"];
-					pull.PollDisplayTimes = (int)resultSet["iPollDisplayTimes"];
-					pull.ResultsDisplayTimes = (int)resultSet["iResultsDisplayTimes"];
+					thePoll.CreationDate = DateTime.Parse( resultSet["dCreationDate"].ToString() );
+					thePoll.VoterNumber = (int)resultSet["iVoterNumber"];
+					thePoll.PollDisplayTimes = (int)resultSet["iPollDisplayTimes"];
+					thePoll.ResultsDisplayTimes = (int)resultSet["iResultsDisplayTimes"];
 					// These direct casts require non-null columns of the exact CLR type. A NULL or
 					// a differently typed column throws InvalidCastException, which the catch
 					// below rewraps.
-					pull.Archive = (bool)resultSet["bArchive"];
-					pull.Activated = (bool)resultSet["bActivated"];
+					thePoll.Archive = (bool)resultSet["bArchive"];
+					thePoll.Activated = (bool)resultSet["bActivated"];
 
-					polls.Add( pull );
+					polls.Add( thePoll );
 				}
 			}
-			catch ( Exception pullEx )
+			catch ( Exception theException )
 			{
 				// The original message comes first and the fixed text is appended with no
 				// separator, so callers see both joined together.
-				throw new Exception( pullEx.Message + "Error while loading poll details data from the database, please check your poll id." );
+				throw new Exception( theException.Message + "Error while loading poll details data from the database, please check your poll id." );
 			}
 			finally
 			{
@@ -69,7 +69,7 @@ namespace BriraTor.NetPolls.DataProvider
 				if ( resultSet != null )
 					resultSet.Close();
 
-				morad.Close();
+				theConnection.Close();
 			}
 
 			return polls;
@@ -83,11 +83,11 @@ namespace BriraTor.NetPolls.DataProvider
 		{
 			PollDataCollection polls = new PollDataCollection();
 
-			SqlConnection morad = new SqlConnection( GlobalConfig.DbConnectionString );
-			morad.Open();
+			SqlConnection theConnection = new SqlConnection( GlobalConfig.DbConnectionString );
+			theConnection.Open();
 
 			SqlCommand aCommand = new SqlCommand();
-			aCommand.Connection = morad;
+			aCommand.Connection = theConnection;
 			aCommand.CommandText = "spPollsGetArchive";
 			aCommand.CommandType = CommandType.StoredProcedure;
 
@@ -97,29 +97,29 @@ namespace BriraTor.NetPolls.DataProvider
 			{
 				while ( resultSet.Read() )
 				{
-					PollData pull = new PollData();
-					pull.Id = (int)resultSet["iPollID"];
-					pull.Title = (string)resultSet["sTitle"];
-					pull.CreationDate = DateTime.Parse( resultSet["dCreationDate"].ToString() );
-					pull.VoterNumber = (int)resultSet["iVoterNumber"];
-					pull.PollDisplayTimes = (int)resultSet["iPollDisplayTimes"];
-					pull.ResultsDisplayTimes = (int)resultSet["iResultsDisplayTimes"];
-					pull.Archive = (bool)resultSet["bArchive"];
-					pull.Activated = (bool)resultSet["bActivated"];
+					PollData thePoll = new PollData();
+					thePoll.Id = (int)resultSet["iPollID"];
+					thePoll.Title = (string)resultSet["sTitle"];
+					thePoll.CreationDate = DateTime.Parse( resultSet["dCreationDate"].ToString() );
+					thePoll.VoterNumber = (int)resultSet["iVoterNumber"];
+					thePoll.PollDisplayTimes = (int)resultSet["iPollDisplayTimes"];
+					thePoll.ResultsDisplayTimes = (int)resultSet["iResultsDisplayTimes"];
+					thePoll.Archive = (bool)resultSet["bArchive"];
+					thePoll.Activated = (bool)resultSet["bActivated"];
 
-					polls.Add( pull );
+					polls.Add( thePoll );
 				}
 			}
-			catch ( Exception pullEx )
+			catch ( Exception theException )
 			{
-				throw new Exception( pullEx.Message + "Error while loading poll details data from the database, please check your poll id." );
+				throw new Exception( theException.Message + "Error while loading poll details data from the database, please check your poll id." );
 			}
 			finally
 			{
 				if ( resultSet != null )
 					resultSet.Close();
 
-				morad.Close();
+				theConnection.Close();
 			}
 
 			return polls;
@@ -131,12 +131,12 @@ namespace BriraTor.NetPolls.DataProvider
 		/// </summary>
 		public PollData GetPollById( int id )
 		{
-			PollData polls = new PollData();
+			PollData thePoll = new PollData();
 
-			SqlConnection morad = new SqlConnection( GlobalConfig.DbConnectionString );
-			morad.Open();
+			SqlConnection theConnection = new SqlConnection( GlobalConfig.DbConnectionString );
+			theConnection.Open();
 
-			SqlCommand PollDetails = new SqlCommand( "spPollGetDetails", morad );
+			SqlCommand PollDetails = new SqlCommand( "spPollGetDetails", theConnection );
 			PollDetails.CommandType = CommandType.StoredProcedure;
 
 			// The size of 4 matches the byte width of a SQL int.
@@ -161,14 +161,14 @@ namespace BriraTor.NetPolls.DataProvider
 				{
 					// The Id is copied from the argument rather than from the row, so the procedure
 					// does not need to return iPollID.
-					polls.Id = id;
-					polls.Title = (string)theDr["sTitle"];
-					polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
-					polls.VoterNumber = (int)theDr["iVoterNumber"];
-					polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
-					polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
-					polls.Archive = (bool)theDr["bArchive"];
-					polls.Activated = (bool)theDr["bActivated"];
+					thePoll.Id = id;
+					thePoll.Title = (string)theDr["sTitle"];
+					thePoll.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
+					thePoll.VoterNumber = (int)theDr["iVoterNumber"];
+					thePoll.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
+					thePoll.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
+					thePoll.Archive = (bool)theDr["bArchive"];
+					thePoll.Activated = (bool)theDr["bActivated"];
 				}
 				else
 				{
@@ -178,10 +178,10 @@ namespace BriraTor.NetPolls.DataProvider
 			finally
 			{
 				theDr.Close();
-				morad.Close();
+				theConnection.Close();
 			}
 
-			return polls;
+			return thePoll;
 		}
 
 		/// <summary>
@@ -190,12 +190,12 @@ namespace BriraTor.NetPolls.DataProvider
 		/// </summary>
 		public PollData GetActivatedPoll()
 		{
-			PollData polls = new PollData();
+			PollData thePoll = new PollData();
 
-			SqlConnection morad = new SqlConnection( GlobalConfig.DbConnectionString );
-			morad.Open();
+			SqlConnection theConnection = new SqlConnection( GlobalConfig.DbConnectionString );
+			theConnection.Open();
 
-			SqlCommand PollDetails = new SqlCommand( "spPollGetActivated", morad );
+			SqlCommand PollDetails = new SqlCommand( "spPollGetActivated", theConnection );
 			PollDetails.CommandType = CommandType.StoredProcedure;
 
 			SqlDataReader theDr;
@@ -213,14 +213,14 @@ namespace BriraTor.NetPolls.DataProvider
 			{
 				if ( theDr.Read() )
 				{
-					polls.Id = (int)theDr["iPollID"];
-					polls.Title = (string)theDr["sTitle"];
-					polls.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
-					polls.VoterNumber = (int)theDr["iVoterNumber"];
-					polls.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
-					polls.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
-					polls.Archive = (bool)theDr["bArchive"];
-					polls.Activated = (bool)theDr["bActivated"];
+					thePoll.Id = (int)theDr["iPollID"];
+					thePoll.Title = (string)theDr["sTitle"];
+					thePoll.CreationDate = DateTime.Parse( theDr["dCreationDate"].ToString() );
+					thePoll.VoterNumber = (int)theDr["iVoterNumber"];
+					thePoll.PollDisplayTimes = (int)theDr["iPollDisplayTimes"];
+					thePoll.ResultsDisplayTimes = (int)theDr["iResultsDisplayTimes"];
+					thePoll.Archive = (bool)theDr["bArchive"];
+					thePoll.Activated = (bool)theDr["bActivated"];
 				}
 				else
 				{
@@ -230,10 +230,10 @@ namespace BriraTor.NetPolls.DataProvider
 			finally
 			{
 				theDr.Close();
-				morad.Close();
+				theConnection.Close();
 			}
 
-			return polls;
+			return thePoll;
 		}
 
 		/// <summary>
@@ -244,11 +244,11 @@ namespace BriraTor.NetPolls.DataProvider
 		{
 			int iPollTotal = 0;
 
-			SqlConnection morad = new SqlConnection( GlobalConfig.DbConnectionString );
-			morad.Open();
+			SqlConnection theConnection = new SqlConnection( GlobalConfig.DbConnectionString );
+			theConnection.Open();
 
 			SqlCommand aCommand = new SqlCommand();
-			aCommand.Connection = morad;
+			aCommand.Connection = theConnection;
 			aCommand.CommandText = "SELECT count(iPollID) as PollTotal FROM tbPoll";
 
 			SqlDataReader resultSet = aCommand.ExecuteReader();
@@ -260,16 +260,16 @@ namespace BriraTor.NetPolls.DataProvider
 				if ( resultSet.Read() )
 					iPollTotal = (int)resultSet["PollTotal"];
 			}
-			catch ( Exception pullEx )
+			catch ( Exception theException )
 			{
-				throw new Exception( pullEx.Message + "Error while loading poll details data from the database, please check your poll id." );
+				throw new Exception( theException.Message + "Error while loading poll details data from the database, please check your poll id." );
 			}
 			finally
 			{
 				if ( resultSet != null )
 					resultSet.Close();
 
-				morad.Close();
+				theConnection.Close();
 			}
 
 			return iPollTotal;
