@@ -204,7 +204,7 @@ namespace BriraTor.NetPolls.WebAdmin
 			// Only the id, text and vote count are set on the fresh AnswerData; QuestionId stays
 			// at its default.
 			dbAnswer.Id = Convert.ToInt32(AnswersDataGrid.DataKeys[e.Item.ItemIndex]);
-			dbAnswer.Text = ((TextBox)e.Item.Cells[0].Controls[0]).Text;;
+			dbAnswer.Text = ((TextBox)e.Item.Cells[0].Controls[0]).Text;
 			dbAnswer.VoteCount = voteCount;
 			bizAnswer.UpdateAnswer(dbAnswer);
 			AnswersDataGrid.EditItemIndex = -1;

@@ -601,7 +601,7 @@ namespace BriraTor.NetPolls.WebControls
 				answerList.Add("#Answer 4#");
 				answerList.Add("#Answer 5#");
 				
-				Table IPParent = new Table();
+				Table tableParent = new Table();
 				Table tableAnswers = new Table();
 				
 				TableRow rowAnswer = new TableRow();
@@ -622,14 +622,14 @@ namespace BriraTor.NetPolls.WebControls
 				rowParent.Cells.Add(cellHead);
 				rowParent.ControlStyle.CopyFrom(headStyle);
 				if (showTitle == true) 
-					IPParent.Rows.Add(rowParent);
+					tableParent.Rows.Add(rowParent);
 
 				rowQuestion = new TableRow();
 				cellQuestion = new TableCell();
 				cellQuestion.Text = "#question#";
 				rowQuestion.Cells.Add(cellQuestion);
 				rowQuestion.ControlStyle.CopyFrom(questionStyle);
-				IPParent.Rows.Add(rowQuestion);
+				tableParent.Rows.Add(rowQuestion);
 
 				vCount = 0;
 
@@ -679,7 +679,7 @@ namespace BriraTor.NetPolls.WebControls
 				cellParent.Controls.Add(tableAnswers); 
 				rowHead.Cells.Add(cellParent);
 				rowHead.ControlStyle.CopyFrom(answerStyle);
-				IPParent.Rows.Add(rowHead);
+				tableParent.Rows.Add(rowHead);
 					
 				if (ShowOnlyPercent == false) 
 				{
@@ -689,14 +689,14 @@ namespace BriraTor.NetPolls.WebControls
 					cellFoot = new TableCell(); cellFoot.Text = String.Format(totalOfVotesText,vCount); 
 					rowFoot.Cells.Add(cellFoot); 
 					rowFoot.ControlStyle.CopyFrom(footStyle);
-					IPParent.Rows.Add(rowFoot);
+					tableParent.Rows.Add(rowFoot);
 				} 
-				IPParent.CellPadding = cellPadding; 
-				IPParent.CellSpacing = cellSpacing; 
-				IPParent.Width = Width; 
-				IPParent.Height = Height;
-				IPParent.BackColor = this.BackColor;
-				Controls.Add(IPParent); 
+				tableParent.CellPadding = cellPadding; 
+				tableParent.CellSpacing = cellSpacing; 
+				tableParent.Width = Width; 
+				tableParent.Height = Height;
+				tableParent.BackColor = this.BackColor;
+				Controls.Add(tableParent); 
 
 			}
 
@@ -710,7 +710,7 @@ namespace BriraTor.NetPolls.WebControls
 
 			protected void RenderResultsBox() 
 			{
-				Table IPParent = new Table(); 
+				Table tableParent = new Table(); 
 				Table tableAnswers = new Table();
 				
 				TableRow rowParent = new TableRow();
@@ -741,7 +741,7 @@ namespace BriraTor.NetPolls.WebControls
 						cellParent.Text = pollData.Title;
 						rowParent.Cells.Add(cellParent);
 						rowParent.ControlStyle.CopyFrom(headStyle);
-						IPParent.Rows.Add(rowParent);
+						tableParent.Rows.Add(rowParent);
 					}
 
 					// Each question becomes a caption row, then one row holding its answers table,
@@ -754,7 +754,7 @@ namespace BriraTor.NetPolls.WebControls
 						cellQuestion.Text = qd.Text;
 						rowQuestion.Cells.Add(cellQuestion);
 						rowQuestion.ControlStyle.CopyFrom(questionStyle);
-						IPParent.Rows.Add(rowQuestion);
+						tableParent.Rows.Add(rowQuestion);
 				
 						AnswerDataCollection answerData = answerMgr.GetAnswers(qd.Id);
 						// The total is reset for every question, so each footer shows that
@@ -817,7 +817,7 @@ namespace BriraTor.NetPolls.WebControls
 							cellParent.Controls.Add(tableAnswers); 
 							rowHead.Cells.Add(cellParent);
 							rowHead.ControlStyle.CopyFrom(answerStyle);
-							IPParent.Rows.Add(rowHead);
+							tableParent.Rows.Add(rowHead);
 						
 							// The vote total appears only when counts are shown; in percent-only
 							// mode the footer holds the link row instead.
@@ -830,13 +830,12 @@ namespace BriraTor.NetPolls.WebControls
 								cellFoot.Controls.Add(totalMesage); 
 								rowFoot.Cells.Add(cellFoot); 
 								rowFoot.ControlStyle.CopyFrom(footStyle);
-								IPParent.Rows.Add(rowFoot);
+								tableParent.Rows.Add(rowFoot);
 							} 
 							else 
 							{
 								rowFoot = new TableRow(); 
 								cellFoot = new TableCell(); 
-								Literal poweredbyMesage = new Literal(); 
 								HyperLink poweredby = new HyperLink();
 								poweredby.ControlStyle.CopyFrom(footStyle);
 								poweredby.Text = "<br>Powered by .NETPolls!";
@@ -848,20 +847,20 @@ namespace BriraTor.NetPolls.WebControls
 								cellFoot.Controls.Add(poweredby);
 								rowFoot.Cells.Add(cellFoot); 
 								rowFoot.ControlStyle.CopyFrom(footStyle);
-								IPParent.Rows.Add(rowFoot);
+								tableParent.Rows.Add(rowFoot);
 							}
 
 					}
 
-					IPParent.CellPadding = cellPadding; 
-					IPParent.CellSpacing = cellSpacing; 
-					IPParent.Width = Width; 
-					IPParent.Height = Height;
-					IPParent.BackColor = this.BackColor;
+					tableParent.CellPadding = cellPadding; 
+					tableParent.CellSpacing = cellSpacing; 
+					tableParent.Width = Width; 
+					tableParent.Height = Height;
+					tableParent.BackColor = this.BackColor;
 
 					// The outer table is added only after every question has rendered, so any
 					// failure part-way adds nothing from it.
-					Controls.Add(IPParent);
+					Controls.Add(tableParent);
 				} 
 				catch (PollNotFoundException) 
 				{
