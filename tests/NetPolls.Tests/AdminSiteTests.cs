@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>A1-A8: the administration site over HTTP, as the start command runs it.</summary>
+	/// <summary>The administration site over HTTP, as the start command runs it.</summary>
 	[Collection("program")]
 	public class AdminSiteTests
 	{

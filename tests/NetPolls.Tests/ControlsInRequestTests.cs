@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>J4 and J5: the controls rendered in a request made in this process.</summary>
+	/// <summary>The controls rendered in a request made in this process.</summary>
 	[Collection("program")]
 	public class ControlsInRequestTests
 	{

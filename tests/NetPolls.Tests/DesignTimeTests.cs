@@ -7,7 +7,7 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>J6: a control made outside any request renders its design-time preview.</summary>
+	/// <summary>A control made outside any request renders its design-time preview.</summary>
 	[Collection("program")]
 	public class DesignTimeTests
 	{

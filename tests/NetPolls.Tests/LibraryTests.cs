@@ -8,7 +8,7 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>L1: the data-access queries and business rules, through SqlClientProvider and the SQL Server stand-in.</summary>
+	/// <summary>The data-access queries and business rules, through SqlClientProvider and the SQL Server stand-in.</summary>
 	[Collection("program")]
 	public class LibraryTests
 	{

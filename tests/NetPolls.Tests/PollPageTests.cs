@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NetPolls.Tests
 {
-	/// <summary>J1-J4: the public poll page over HTTP, as the start command runs it.</summary>
+	/// <summary>The public poll page over HTTP, as the start command runs it.</summary>
 	[Collection("program")]
 	public class PollPageTests
 	{
