@@ -3,7 +3,7 @@
 # mono-fastcgi-server4 and nginx in front of it. Ctrl-C stops all three.
 # Ports and folders come from these variables:
 #   NETPOLLS_HTTP_PORT (8080), NETPOLLS_FASTCGI_PORT (9000), NETPOLLS_SQL_PORT (14330, as in web.config),
-#   NETPOLLS_RUN_DIR (.run: database, nginx config and logs), NETPOLLS_WEB_ROOT (001_BriraTorNetPollsWebAdmin/src)
+#   NETPOLLS_RUN_DIR (.run: database, nginx config and logs), NETPOLLS_WEB_ROOT (BriraTor.NetPolls.WebAdmin/src)
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
@@ -11,7 +11,7 @@ HTTP_PORT=${NETPOLLS_HTTP_PORT:-8080}
 FASTCGI_PORT=${NETPOLLS_FASTCGI_PORT:-9000}
 SQL_PORT=${NETPOLLS_SQL_PORT:-14330}
 RUN_DIR=${NETPOLLS_RUN_DIR:-$ROOT/.run}
-WEB_ROOT=${NETPOLLS_WEB_ROOT:-$ROOT/001_BriraTorNetPollsWebAdmin/src}
+WEB_ROOT=${NETPOLLS_WEB_ROOT:-$ROOT/BriraTor.NetPolls.WebAdmin/src}
 
 if [ ! -f "$WEB_ROOT/bin/BriraTor.NetPolls.WebAdmin.dll" ] || [ ! -f stubs/SqlServer/bin/SqlServerStandIn.exe ]; then
 	dotnet build NetPolls.sln
@@ -51,7 +51,7 @@ stop() {
 }
 trap stop INT TERM EXIT
 
-mono stubs/SqlServer/bin/SqlServerStandIn.exe "$SQL_PORT" "$RUN_DIR/netpolls.db" 002_BriraTorNetPolls/sql/NetPolls.sql &
+mono stubs/SqlServer/bin/SqlServerStandIn.exe "$SQL_PORT" "$RUN_DIR/netpolls.db" BriraTor.NetPolls/sql/NetPolls.sql &
 PIDS+=($!)
 MONO_IOMAP=all fastcgi-mono-server4 "/applications=/:$WEB_ROOT/" "/socket=tcp:127.0.0.1:$FASTCGI_PORT" &
 PIDS+=($!)

@@ -25,7 +25,7 @@ namespace NetPolls.Tests
 		public ProgramFixture()
 		{
 			string webRoot = Path.Combine(folder, "web");
-			string source = Path.Combine(Root, "001_BriraTorNetPollsWebAdmin/src");
+			string source = Path.Combine(Root, "BriraTor.NetPolls.WebAdmin/src");
 			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
 			{
 				string relative = file.Substring(source.Length + 1);
